@@ -1,0 +1,16 @@
+namespace PriteTo.Services
+{
+    public class StopLoader : IStopLoader
+    {
+        public delegate void StopLoadingIndicator(bool isbool);
+        public static event StopLoadingIndicator StopLoadingIndicatorEvent;
+        /// <summary>
+        /// The event is raised with no null check, so a handler such as ViewWebSourceVM's must be
+        /// subscribed first.
+        /// </summary>
+        void IStopLoader.StopLoader(bool isbool)
+        {
+            StopLoadingIndicatorEvent.Invoke(isbool);
+        }
+    }
+}

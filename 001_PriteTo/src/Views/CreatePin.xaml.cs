@@ -1,0 +1,196 @@
+using System;
+using PriteTo.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PriteTo.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CreatePin : ContentPage
+    {
+        #region Fields
+        private bool isFirstPin = false;
+        private bool isSecondPin = false;
+        private bool isCreateTrue = false;
+        private String pinFirst = "";
+        private String pinSecond = "";
+        #endregion
+
+        #region Contructor
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public CreatePin(Boolean isCreate)
+        {
+            InitializeComponent();
+
+            isCreateTrue = isCreate;
+            BtnDone.IsEnabled = false;
+            BtnDone.TextColor = Color.Gray;
+            imglogo.IsVisible = false;
+            imgarrow.IsVisible = false;
+            GridForgotPassword.IsVisible = false;
+
+            if (!isCreateTrue)
+            {
+                BtnCancel.IsVisible = false;
+                BtnDone.IsVisible = false;
+                LabelEnterPin.Text = "Enter password";
+
+                imglogo.IsVisible = true;
+                imgarrow.IsVisible = true;
+                GridForgotPassword.IsVisible = true;
+            }
+        }
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Entry Pin TextChanged Event
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void EntryPin_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            try
+            {
+                if (isCreateTrue)
+                {
+                    if (EntryPin.Text.Length < 4)
+                    {
+                        LabelEnterPin.Text = "Pin must be aleast 4 digits";
+                        BtnDone.IsEnabled = false;
+                        BtnDone.TextColor = Color.Gray;
+                    }
+                    else if (EntryPin.Text.Length >= 4 && EntryPin.Text.Length <= 12)
+                    {
+                        if (!isFirstPin)
+                        {
+                            LabelEnterPin.Text = "Tap continue when finished";
+                        }
+                        else
+                        {
+                            LabelEnterPin.Text = "Tap ok when finished";
+                        }
+
+                        BtnDone.IsEnabled = true;
+                        BtnDone.TextColor = Color.Black;
+                    }
+                    else if (EntryPin.Text.Length > 12)
+                    {
+                        LabelEnterPin.Text = "Pin must be fewer than 13 digits";
+                        BtnDone.IsEnabled = false;
+                        BtnDone.TextColor = Color.Gray;
+                    }
+                }
+                else
+                {
+                    LabelEnterPin.Text = "Enter pin";
+                    if (EntryPin.Text.Length == Application.Current.Properties["PasswordValue"].ToString().Length)
+                    {
+                        if (EntryPin.Text.Equals(Application.Current.Properties["PasswordValue"].ToString()))
+                        {
+                            Application.Current.MainPage = new MainPage();
+                        }
+                        else
+                        {
+                            LabelEnterPin.Text = "Wrong pin";
+                            EntryPin.Text = "";
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Cancel Button Click Event
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private async void BtnCancel_Clicked(object sender, EventArgs e)
+        {
+            await Application.Current.MainPage.Navigation.PopModalAsync();
+        }
+
+        /// <summary>
+        /// BtnDone_Clicked
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void BtnDone_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                if (BtnDone.Text.Equals("Continue"))
+                {
+                    if (!isFirstPin)
+                    {
+                        pinFirst = EntryPin.Text;
+                        LabelEnterPin.Text = "Confirm your pin.";
+                        EntryPin.Text = "";
+                        isFirstPin = true;
+                        BtnDone.IsEnabled = false;
+                        BtnDone.TextColor = Color.Gray;
+                        BtnDone.Text = "Ok";
+                    }
+                }
+                else
+                {
+                    pinSecond = EntryPin.Text;
+                    if (pinFirst.Equals(pinSecond))
+                    {
+                        Application.Current.Properties["PasswordType"] = "pin";
+                        Application.Current.Properties["PasswordValue"] = pinSecond;
+                        Application.Current.MainPage = new MainPage();
+                    }
+                    else
+                    {
+                        LabelEnterPin.Text = "Confirm pin does not match.";
+                        BtnDone.IsEnabled = false;
+                        BtnDone.TextColor = Color.Gray;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        /// <summary>
+        /// TapGestureRecognizer_Tapped
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                DependencyService.Get<ICloseApplication>().CloseApp();
+            }
+            catch (Exception c)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Label_Tapped
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
+        {
+            try
+            {
+                DependencyService.Get<IMessage>().LongAlert("Please uninstall the application from your phone and reinstall the application from Play Store. कृपया अपने फोन से एप्लिकेशन को अनइंस्टॉल करें और एप्लिकेशन को Play Store से पुनर्स्थापित करें।");
+            }
+            catch (Exception c)
+            {
+            }
+        }
+        #endregion
+    }
+}
