@@ -60,6 +60,7 @@ namespace PriteTo.Droid
             base.OnCreate(savedInstanceState);
 
             global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
+            StaticValues.IsKeyGuardSecure = ((KeyguardManager)GetSystemService(KeyguardService)).IsKeyguardSecure;
             this.LoadApplication(new App());
 
             Android.Util.Log.Debug(TAG, "InstanceID token: " + FirebaseInstanceId.Instance.Token);

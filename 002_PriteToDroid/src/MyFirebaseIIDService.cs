@@ -29,7 +29,7 @@ namespace PriteTo.Droid
             {
                 // The token is stored first so it is kept even if the server call fails.
                 Xamarin.Forms.Application.Current.Properties["FCMToken"] = token;
-                bool status =await ApiServices.SaveFCMTokenToServer(token);
+                bool status =await ApiServices.SaveFCMTokenToServer(token, true, false, 2);
                 if (status)
                 {
                     // IsFCMSaved records whether the server accepted the token, for a later retry

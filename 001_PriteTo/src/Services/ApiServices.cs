@@ -15,7 +15,7 @@ namespace PriteTo.Services
     /// </summary>
     public class ApiServices
     {
-        private static string apiUrl = "https://api-host.example/";
+        private static string apiUrl = Environment.GetEnvironmentVariable("PRITETO_API_URL") ?? "https://api-host.example/";
         public static async Task<MobileMenu> GetHomeUrl()
         {
             try

@@ -1,3 +1,5 @@
+[assembly: Xamarin.Forms.Dependency(typeof(PriteTo.Services.StopLoader))]
+
 namespace PriteTo.Services
 {
     public class StopLoader : IStopLoader

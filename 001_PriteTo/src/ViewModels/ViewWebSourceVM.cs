@@ -127,7 +127,8 @@ namespace PriteTo.ViewModels
 
         /// <summary>
         /// The callback returns true, so it polls every 100 ms for the life of the app. Example:
-        /// [A, B, C] drops C and loads B. With one entry or none, IsBackPressend stays set.
+        /// [A, B, C] drops C and loads B. With one entry or none nothing loads; either way
+        /// IsBackPressend is cleared.
         /// </summary>
         public void UpdateUrlOnBackPressed()
         {
@@ -141,8 +142,8 @@ namespace PriteTo.ViewModels
                         {
                             StaticValues.UrlVisitedList.RemoveAt(StaticValues.UrlVisitedList.Count - 1);
                             MenuPage_UpdateUrlEvent(StaticValues.UrlVisitedList[StaticValues.UrlVisitedList.Count - 1]);
-                            StaticValues.IsBackPressend = false;
                         }
+                        StaticValues.IsBackPressend = false;
                     }
                     return true;
                 });

@@ -195,7 +195,6 @@ namespace PriteTo.Views
             {
                 activity.IsRunning = true;
                 activity.IsVisible = true;
-                timerCount = 2;
                 // Reading FCMToken throws if that key was never stored. The catch then only stops
                 // the spinner.
                 if (await ApiServices.SaveFCMTokenToServer(Convert.ToString(Application.Current.Properties["FCMToken"]),isNotification,isSoundEnabled,2))
@@ -206,6 +205,7 @@ namespace PriteTo.Views
                     imgChecked2.IsVisible = false;
                     frame3.IsVisible = true;
                     imgChecked3.IsVisible = false;
+                    timerCount = 2;
                     DependencyService.Get<ISharedPref>().TimerCount("2");
                     StaticValues.TimerCountdown = 2;
                 }
@@ -228,7 +228,6 @@ namespace PriteTo.Views
             {
                 activity.IsRunning = true;
                 activity.IsVisible = true;
-                timerCount = 3;
                 if (await ApiServices.SaveFCMTokenToServer(Convert.ToString(Application.Current.Properties["FCMToken"]), isNotification, isSoundEnabled,3))
                 {
                     frame1.IsVisible = true;
@@ -237,6 +236,7 @@ namespace PriteTo.Views
                     imgChecked2.IsVisible = true;
                     frame3.IsVisible = true;
                     imgChecked3.IsVisible = false;
+                    timerCount = 3;
                     DependencyService.Get<ISharedPref>().TimerCount("3");
                     StaticValues.TimerCountdown = 3;
                 }
@@ -256,7 +256,6 @@ namespace PriteTo.Views
             {
                 activity.IsRunning = true;
                 activity.IsVisible = true;
-                timerCount = 5;
                 if (await ApiServices.SaveFCMTokenToServer(Convert.ToString(Application.Current.Properties["FCMToken"]), isNotification, isSoundEnabled,5))
                 {
                     frame1.IsVisible = true;
@@ -265,6 +264,7 @@ namespace PriteTo.Views
                     imgChecked2.IsVisible = false;
                     frame3.IsVisible = false;
                     imgChecked3.IsVisible = true;
+                    timerCount = 5;
                     DependencyService.Get<ISharedPref>().TimerCount("5");
                     StaticValues.TimerCountdown = 5;
                 }
@@ -280,7 +280,7 @@ namespace PriteTo.Views
         /// <summary>
         /// This is the rollback when the server refuses. The frame's visibility is set to
         /// isEnabled, which shows the opposite of the attempted state, and the opposite value is
-        /// stored. The isNotification field is not touched here.
+        /// stored and kept in isNotification.
         /// </summary>
         public async Task NotificationEnabledDisabled(bool isEnabled)
         {
@@ -291,6 +291,7 @@ namespace PriteTo.Views
                     frameBox.IsVisible = isEnabled;
                     imgChecked.IsVisible = !isEnabled;
                     Application.Current.Properties["Notification"] = Convert.ToString(!isEnabled);
+                    isNotification = !isEnabled;
                 }
 			}
 			catch (Exception)
@@ -299,8 +300,7 @@ namespace PriteTo.Views
 		}
         /// <summary>
         /// The parameter hides the field of the same name, so the attempted value is what gets
-        /// sent. On refusal, the box and the stored value revert, but the timer row's visibility
-        /// does not.
+        /// sent. On refusal, the box, the stored value, the field and the timer row revert.
         /// </summary>
         public async Task SoundEnabledDisabled(bool isSoundEnabled)
         {
@@ -311,6 +311,8 @@ namespace PriteTo.Views
                     frameBoxSound.IsVisible = isSoundEnabled;
                     imgCheckedSound.IsVisible = !isSoundEnabled;
                     Application.Current.Properties["NotificationSound"] = Convert.ToString(!isSoundEnabled);
+                    this.isSoundEnabled = !isSoundEnabled;
+                    stkAlarmTimer.IsVisible = !isSoundEnabled;
                 }
             }
             catch (Exception)

@@ -3,6 +3,8 @@ using Android.OS;
 using Android.Widget;
 using PriteTo.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriteTo.Droid.Services.CloseApplication))]
+
 namespace PriteTo.Droid.Services
 {
     [Activity(Label = "NotificationDismissActivity")]

@@ -134,12 +134,11 @@ namespace PriteTo.Droid.Services
                     }
                 }
 
-                // Unlike the other branches, this one sets no NewTask flag before starting from
-                // the application context.
                 if (packageName.StartsWith("tel:"))
                 {
                     Intent call = new Intent(Intent.ActionView);
                     call.SetData(Android.Net.Uri.Parse(packageName));
+                    call.SetFlags(ActivityFlags.NewTask);
                     _context.StartActivity(call);
                 }
                 else if (packageName.StartsWith("mailto:"))

@@ -2,6 +2,8 @@ using Android.App;
 using Android.Content;
 using PriteTo.Services;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PriteTo.Droid.Services.SharedPerTimerCount))]
+
 namespace PriteTo.Droid.Services
 {
     public class SharedPerTimerCount : ISharedPref
