@@ -2,27 +2,26 @@
 // launches the launcher activity, and prints what the app shows once the page has loaded.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using Android;
 using PriteTo.Droid;
 using PriteTo.Models;
 using PriteTo.Stubs;
-using PriteTo.ViewModels;
+using PriteTo.Services;
 using PriteTo.Views;
 using Xamarin.Forms;
 
 Environment.SetEnvironmentVariable("PRITETO_API_URL", ApiServer.Start(0));
+var loaded = new ManualResetEventSlim();
+StopLoader.StopLoadingIndicatorEvent += busy => loaded.Set();
 AndroidDevice.LaunchApp(typeof(MainActivity).Assembly);
 
 AndroidDevice.Main.Run(() => Console.WriteLine("Page: " + Application.Current.MainPage.GetType().Name));
 if (!(AndroidDevice.Main.Run(() => Application.Current.MainPage) is MainPage main))
     return;
 var web = (ViewWebSource)((NavigationPage)main.Detail).RootPage;
-var stopwatch = Stopwatch.StartNew();
-while (AndroidDevice.Main.Run(() => ((ViewWebSourceVM)web.BindingContext).IsBusy) && stopwatch.Elapsed.TotalSeconds < 30)
-    Thread.Sleep(50);
+loaded.Wait(TimeSpan.FromSeconds(30));
 
 AndroidDevice.Main.Run(() =>
 {

@@ -76,7 +76,9 @@ namespace PriteTo.Views
                 else
                 {                    
 
-                    LabelEnterPin.Text = "Enter password";
+                    // The entry emptied after a wrong password keeps that message until typing starts.
+                    if (EntryPin.Text.Length > 0)
+                        LabelEnterPin.Text = "Enter password";
 
                     if(EntryPin.Text.Length == Application.Current.Properties["PasswordValue"].ToString().Length)
                     {
@@ -115,9 +117,10 @@ namespace PriteTo.Views
                     {
                         pinFirst = EntryPin.Text;
 
-                        LabelEnterPin.Text = "Confirm your password.";
-
+                        // Cleared first: clearing the entry raises TextChanged, which sets the label.
                         EntryPin.Text = "";
+
+                        LabelEnterPin.Text = "Confirm your password.";
 
                         isFirstPin = true;
                         BtnDone.IsEnabled = false;

@@ -86,7 +86,9 @@ namespace PriteTo.Views
                 }
                 else
                 {
-                    LabelEnterPin.Text = "Enter pin";
+                    // The entry emptied after a wrong pin keeps that message until typing starts.
+                    if (EntryPin.Text.Length > 0)
+                        LabelEnterPin.Text = "Enter pin";
                     if (EntryPin.Text.Length == Application.Current.Properties["PasswordValue"].ToString().Length)
                     {
                         if (EntryPin.Text.Equals(Application.Current.Properties["PasswordValue"].ToString()))
@@ -130,8 +132,9 @@ namespace PriteTo.Views
                     if (!isFirstPin)
                     {
                         pinFirst = EntryPin.Text;
-                        LabelEnterPin.Text = "Confirm your pin.";
+                        // Cleared first: clearing the entry raises TextChanged, which sets the label.
                         EntryPin.Text = "";
+                        LabelEnterPin.Text = "Confirm your pin.";
                         isFirstPin = true;
                         BtnDone.IsEnabled = false;
                         BtnDone.TextColor = Color.Gray;
