@@ -70,15 +70,13 @@ namespace Android
         /// <summary>Starts an activity of the app, or hands the intent to another app.</summary>
         internal static Activity Launch(Intent intent)
         {
+            string package = intent.Package;
+            if (package != null && (!InstalledApps.TryGetValue(package, out var actions) || actions.Length > 0 && !actions.Contains(intent.Action)))
+                throw new ActivityNotFoundException("No Activity found to handle " + intent);
             lock (StartedActivities)
                 StartedActivities.Add(intent);
             if (intent.Component == null)
-            {
-                string package = intent.Package;
-                if (package != null && (!InstalledApps.TryGetValue(package, out var actions) || actions.Length > 0 && !actions.Contains(intent.Action)))
-                    throw new ActivityNotFoundException("No Activity found to handle " + intent);
                 return null;
-            }
             var activity = (Activity)Activator.CreateInstance(intent.Component);
             activity.Intent = intent;
             Current = activity;

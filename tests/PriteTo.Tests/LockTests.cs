@@ -50,7 +50,7 @@ namespace PriteTo.Tests
             Assert.NotSame(main, Run(() => Assert.IsType<MainPage>(Application.Current.MainPage)));
 
             AndroidDevice.Pause();
-            AndroidDevice.LaunchApp(Phone.Droid);
+            AndroidDevice.LaunchApp(AppAssembly);
             Assert.IsType<CreatePin>(Run(() => Application.Current.MainPage));
         }
 

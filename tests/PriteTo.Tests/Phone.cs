@@ -21,7 +21,7 @@ namespace PriteTo.Tests
     /// <summary>Runs the app on the Android stand-in against the backend replacement.</summary>
     static class Phone
     {
-        public static readonly Assembly Droid = typeof(MainActivity).Assembly;
+        public static readonly Assembly AppAssembly = typeof(MainActivity).Assembly;
 
         static Phone() => Environment.SetEnvironmentVariable("PRITETO_API_URL", ApiServer.Start(0));
 
@@ -37,7 +37,7 @@ namespace PriteTo.Tests
             MyFirebaseMessagingService.PlaySounds = MyFirebaseMessagingService.SoundEnabled = false;
             MyFirebaseMessagingService.link = "";
             setup?.Invoke();
-            return (MainActivity)AndroidDevice.LaunchApp(Droid);
+            return (MainActivity)AndroidDevice.LaunchApp(AppAssembly);
         }
 
         /// <summary>Launches and waits until the menu has loaded and the spinner is stopped (IStopLoader).</summary>
