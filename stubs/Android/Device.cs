@@ -142,18 +142,20 @@ namespace Android
             return done.Task.GetAwaiter().GetResult();
         }
 
+        /// <summary>Ends the thread once what it runs now is done; what is posted later never runs.</summary>
         internal void Quit()
         {
             quit = true;
             queue.Add(() => { });
+            thread.Join();
         }
 
         void Loop()
         {
             SetSynchronizationContext(this);
-            while (!quit)
+            for (var next = queue.Take(); !quit; next = queue.Take())
             {
-                try { queue.Take()(); }
+                try { next(); }
                 catch (Exception e) { AndroidDevice.Log("E/AndroidRuntime: FATAL EXCEPTION: " + e); }
             }
         }
