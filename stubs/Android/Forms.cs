@@ -2,7 +2,6 @@
 // services, and FormsAppCompatActivity hosts the application and renders its web views.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
@@ -62,7 +61,7 @@ namespace Xamarin.Forms
             public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
             public string GetHash(string input) => GetMD5Hash(input);
             public string GetMD5Hash(string input) => Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(input)));
-            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size == NamedSize.Large ? 22 : 14;
+            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => 14;
             public Color GetNamedColor(string name) => Color.Default;
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
             public IIsolatedStorageFile GetUserStoreForApplication() => new AppStorage();
