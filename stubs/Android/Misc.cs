@@ -8,7 +8,6 @@ namespace Android.OS
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public void Put(string key, object value) => values[key] = value;
-        public void PutString(string key, string value) => values[key] = value;
         public object Get(string key) => values.TryGetValue(key, out var value) ? value : null;
         public ICollection<string> KeySet() => values.Keys;
     }

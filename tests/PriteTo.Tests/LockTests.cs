@@ -15,7 +15,6 @@ namespace PriteTo.Tests
         static void Enter(Page page, string text) => Run(() => page.FindByName<Entry>("EntryPin").Text = text);
         static void Done(Page page) => Run(() => page.FindByName<Button>("BtnDone").SendClicked());
         static string Message(Page page) => Run(() => page.FindByName<Label>("LabelEnterPin").Text);
-        static object Saved(string key) => Run(() => Application.Current.Properties.TryGetValue(key, out var value) ? value : null);
 
         /// <summary>The finger goes over the points (numbered 1 to 9, row by row), then lifts.</summary>
         static void Draw(Page page, string points) => Run(() =>

@@ -64,6 +64,9 @@ namespace PriteTo.Tests
                 return ApiServer.Devices.TryGetValue(device, out var settings) ? settings : null;
         }
 
+        /// <summary>What Application.Properties holds under the key, or null.</summary>
+        public static object Saved(string key) => Run(() => Application.Current.Properties.TryGetValue(key, out var value) ? value : null);
+
         public static T Run<T>(Func<T> function) => AndroidDevice.Main.Run(function);
         public static void Run(Action action) => AndroidDevice.Main.Run(action);
 

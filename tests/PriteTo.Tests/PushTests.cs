@@ -16,7 +16,6 @@ namespace PriteTo.Tests
             .PutExtra("gcm.notification.sound2", alarm)
             .PutExtra("gcm.notification.title_loc_key", minutes);
 
-        static object Saved(string key) => Run(() => Application.Current.Properties.TryGetValue(key, out var value) ? value : null);
 
         [Fact] // J10
         public void NewTokenIsStoredAndSentToTheServer()
