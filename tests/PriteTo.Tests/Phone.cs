@@ -53,6 +53,16 @@ namespace PriteTo.Tests
             return Run(() => (MainPage)Application.Current.MainPage);
         }
 
+        /// <summary>Starts the app again in the process Android kept, and waits as LaunchMain does.</summary>
+        public static MainPage Reopen()
+        {
+            bool loaded = false;
+            StopLoader.StopLoadingIndicatorEvent += busy => loaded = !busy;
+            AndroidDevice.LaunchApp(AppAssembly);
+            WaitFor(() => loaded);
+            return Run(() => (MainPage)Application.Current.MainPage);
+        }
+
         /// <summary>Launches with the push token already saved to the server.</summary>
         public static MainPage LaunchWithToken(string token) => LaunchMain(() =>
             AndroidDevice.SavedProperties = new Dictionary<string, object> { ["FCMToken"] = token, ["IsFCMSaved"] = true });

@@ -73,6 +73,21 @@ namespace PriteTo.Tests
             Assert.True(AndroidDevice.Current.IsFinishing);
         }
 
+        [Fact] // each reopening loads a new page; the back press must reach the one on screen
+        public void AfterTheAppIsReopenedBackActsOnTheShownPage()
+        {
+            LaunchMain();
+            for (int i = 0; i < 6; i++)
+            {
+                var main = Reopen();
+                Run(() => FormsAppCompatActivity.LoadUrl(WebView(main), PageA));
+                Run(() => FormsAppCompatActivity.LoadUrl(WebView(main), PageB));
+                AndroidDevice.PressBack();
+                WaitFor(() => !StaticValues.IsBackPressend);
+                Assert.Equal(PageA, WebUrl(main));
+            }
+        }
+
         [Fact]
         public void BackOnTheFirstPageLeavesTheNextPageOpen()
         {

@@ -19,6 +19,9 @@ namespace PriteTo.ViewModels
 
         public static event HomeUrlUpdate HomeUrlUpdateEvent;
         public static event StackMainBinding StackMainBindingEvent;
+
+        // The view model of the page on screen; only it takes the back press.
+        private static ViewWebSourceVM current;
         
         private string url;
         public string Url
@@ -46,6 +49,7 @@ namespace PriteTo.ViewModels
             StopLoader.StopLoadingIndicatorEvent += StopLoader_StopLoadingIndicatorEvent;
             MenuItemsListView.UpdateUrlEvent += MenuPage_UpdateUrlEvent;
             HomeUrl();
+            current = this;
             UpdateUrlOnBackPressed();
         }
         private void StopLoader_StopLoadingIndicatorEvent(bool isbool)
@@ -126,7 +130,7 @@ namespace PriteTo.ViewModels
         }
 
         /// <summary>
-        /// The callback returns true, so it polls every 100 ms for the life of the app. Example:
+        /// The callback polls every 100 ms until a newer view model replaces this one. Example:
         /// [A, B, C] drops C and loads B. With one entry or none nothing loads; either way
         /// IsBackPressend is cleared.
         /// </summary>
@@ -136,6 +140,8 @@ namespace PriteTo.ViewModels
             {
                 Device.StartTimer(TimeSpan.FromMilliseconds(100), () =>
                 {
+                    if (current != this)
+                        return false;
                     if (StaticValues.IsBackPressend)
                     {
                         if (StaticValues.UrlVisitedList.Count > 1)
