@@ -50,9 +50,11 @@ namespace PriteTo.Droid
             var body = "SB";
             string notificationBody = "";
 
-            // GetNotification returns the notification part of the message; a message built only
-            // from data would not have one.
-            notificationBody = message.GetNotification().Body;
+            // GetNotification returns the notification part of the message; a message that
+            // HandleIntent rebuilds from data only has none, so the body is then read from the data.
+            notificationBody = message.GetNotification()?.Body;
+            if (notificationBody == null)
+                message.Data.TryGetValue("gcm.notification.body", out notificationBody);
             Android.Util.Log.Debug(TAG, "Notification Message Body: " + notificationBody);
 
             SendNotification(body, notificationBody, message.Data);
@@ -65,6 +67,7 @@ namespace PriteTo.Droid
         // OnMessageReceived is not called for notification messages.
         public override async void HandleIntent(Intent intent)
         {
+            bool received = false;
             try
             {
                 if (intent.Extras != null)
@@ -101,6 +104,7 @@ namespace PriteTo.Droid
                 {
                     base.HandleIntent(intent);
                 }
+                received = true;
 
                 if (SoundEnabled)
                 {
@@ -118,17 +122,23 @@ namespace PriteTo.Droid
                     }
 
 
-                    // With count 2 this waits 120000 ms, i.e. 2 minutes, before the tone stops.
+                    // With count 2 this waits 120000 ms, i.e. 2 minutes, before the tone stops. A
+                    // newer alert's tone, started after this one was stopped, is left playing.
+                    var tone = ringtone;
                     await Task.Delay(60000 * count);
-                    PlaySounds = false;
-                    ringtone.Stop();
+                    if (ringtone == tone)
+                    {
+                        PlaySounds = false;
+                        ringtone.Stop();
+                    }
                 }
             }
             catch(Exception ex)
             {
-                // On any failure the base handler still processes the intent so the alert is not
-                // lost.
-                base.HandleIntent(intent);
+                // On a failure before the alert was handed on, the base handler still processes
+                // the intent so the alert is not lost.
+                if (!received)
+                    base.HandleIntent(intent);
             }
         }
 

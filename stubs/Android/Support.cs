@@ -77,9 +77,12 @@ namespace Firebase.Messaging
         public string From => Data.TryGetValue("from", out var from) ? from : null;
         public IDictionary<string, string> Data { get; }
 
-        /// <summary>The notification part, read from the gcm.notification keys; null when there is none.</summary>
+        /// <summary>
+        /// The notification part, read from the gcm.notification keys when the message is marked as
+        /// one ("gcm.n.e" is "1"), as Firebase decides; null otherwise.
+        /// </summary>
         public Notification GetNotification() =>
-            Data.TryGetValue("gcm.notification.body", out var body) ? new Notification(body) : null;
+            Data.TryGetValue("gcm.n.e", out var marked) && marked == "1" ? new Notification(Data["gcm.notification.body"]) : null;
 
         public class Notification
         {

@@ -72,6 +72,10 @@ namespace PriteTo.Tests
             Assert.True((bool)Run(() => Application.Current.Properties["IsFCMSaved"]));
             var opened = AndroidDevice.StartedActivities.Where(i => i.Action == Intent.ActionView).ToList();
             Assert.Equal("https://www.portal.example/post/7", opened.Single().Data.ToString());
+
+            main = LaunchMain(() => MyFirebaseMessagingService.link = "New post: https://www.portal.example/post/8");
+            Assert.Equal("https://www.portal.example/forum.php", WebUrl(main));
+            Assert.DoesNotContain(AndroidDevice.StartedActivities, i => i.Action == Intent.ActionView);
         }
 
         [Fact] // J9

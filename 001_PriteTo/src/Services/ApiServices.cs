@@ -20,7 +20,7 @@ namespace PriteTo.Services
         {
             try
             {
-                HttpClient client = new HttpClient
+                using HttpClient client = new HttpClient
                 {
                     DefaultRequestHeaders =
                     {
@@ -47,7 +47,7 @@ namespace PriteTo.Services
         {
             try
             {
-                HttpClient client = new HttpClient
+                using HttpClient client = new HttpClient
                 {
                     DefaultRequestHeaders =
                     {
@@ -76,7 +76,7 @@ namespace PriteTo.Services
         {
             try
             {
-                HttpClient client = new HttpClient
+                using HttpClient client = new HttpClient
                 {
                     DefaultRequestHeaders =
                     {
@@ -103,7 +103,7 @@ namespace PriteTo.Services
         {
             try
             {
-                HttpClient client = new HttpClient
+                using HttpClient client = new HttpClient
                 {
                     DefaultRequestHeaders =
                     {

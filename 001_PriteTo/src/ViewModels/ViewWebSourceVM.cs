@@ -58,8 +58,8 @@ namespace PriteTo.ViewModels
         }
 
         /// <summary>
-        /// Callers cannot await this. Any exception lands in the catch before StopLoader runs, so
-        /// IsBusy stays true.
+        /// Callers cannot await this. Any exception lands in the catch, which still stops the
+        /// loader, so IsBusy does not stay true.
         /// </summary>
         public async static void HomeUrl()
         {
@@ -89,10 +89,12 @@ namespace PriteTo.ViewModels
                 }
                 
                 // The notification link opens outside the app once and is then cleared, so a later
-                // call does not open it again.
+                // call does not open it again. Text that is no absolute URI, such as a whole body
+                // with no comma, is not opened.
                 if (!string.IsNullOrEmpty(StaticValues.NotificationLink) && StaticValues.NotificationLink.Contains("http"))
                 {
-                    Device.OpenUri(new System.Uri(StaticValues.NotificationLink));
+                    if (System.Uri.TryCreate(StaticValues.NotificationLink, System.UriKind.Absolute, out var link))
+                        Device.OpenUri(link);
                     StaticValues.NotificationLink = "";
                 }
                 var item = new Models.MobileMenu() { id = 4, main_menu_id = 0, image = "http://portal.example/superadmin/images/3.png",
@@ -122,6 +124,7 @@ namespace PriteTo.ViewModels
             }
             catch (Exception ex)
             {
+                DependencyService.Get<Services.IStopLoader>().StopLoader(false);
             }
         }
         private void MenuPage_UpdateUrlEvent(string url)

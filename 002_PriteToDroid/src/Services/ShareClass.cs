@@ -55,6 +55,7 @@ namespace PriteTo.Droid.Services
                     }
                     catch (Exception e)
                     {
+                        Toast.MakeText(_context, "App not found.", ToastLength.Short).Show();
                         return;
                     }
                 }
