@@ -106,7 +106,7 @@ namespace PriteTo.Droid
             }
             else
             {
-                StaticValues.IsBackPressend = true;
+                StaticValues.IsBackPressed = true;
                 doubleBackToExitPressedOnce = true;
                 // Returning false makes the timer fire once, clearing the flag after 1.5 seconds.
                 Device.StartTimer(TimeSpan.FromMilliseconds(1500), () => { doubleBackToExitPressedOnce = false; return false; });

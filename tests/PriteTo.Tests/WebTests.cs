@@ -83,7 +83,7 @@ namespace PriteTo.Tests
                 Run(() => FormsAppCompatActivity.LoadUrl(WebView(main), PageA));
                 Run(() => FormsAppCompatActivity.LoadUrl(WebView(main), PageB));
                 AndroidDevice.PressBack();
-                WaitFor(() => !StaticValues.IsBackPressend);
+                WaitFor(() => !StaticValues.IsBackPressed);
                 Assert.Equal(PageA, WebUrl(main));
             }
         }
@@ -93,7 +93,7 @@ namespace PriteTo.Tests
         {
             var main = LaunchMain();
             AndroidDevice.PressBack();
-            WaitFor(() => !StaticValues.IsBackPressend);
+            WaitFor(() => !StaticValues.IsBackPressed);
             Run(() => FormsAppCompatActivity.LoadUrl(WebView(main), PageA));
             Assert.Equal(new[] { Home, PageA }, StaticValues.UrlVisitedList);
         }

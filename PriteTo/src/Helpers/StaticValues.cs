@@ -21,7 +21,7 @@ namespace PriteTo.Helpers
         /// replaces the list when it is constructed.
         /// </summary>
         public static List<string> UrlVisitedList { get; set; }
-        public static bool IsBackPressend { get; set; }
+        public static bool IsBackPressed { get; set; }
         public static int TimerCountdown { get; set; }
     }
 }

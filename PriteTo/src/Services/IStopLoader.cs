@@ -6,6 +6,6 @@ namespace PriteTo.Services
         /// The implementation shown forwards this flag to IsBusy, so passing false hides the
         /// loading indicator.
         /// </summary>
-        void StopLoader(bool isbool);
+        void StopLoader(bool isBusy);
     }
 }

@@ -52,9 +52,9 @@ namespace PriteTo.ViewModels
             current = this;
             UpdateUrlOnBackPressed();
         }
-        private void StopLoader_StopLoadingIndicatorEvent(bool isbool)
+        private void StopLoader_StopLoadingIndicatorEvent(bool isBusy)
         {
-            IsBusy = isbool;
+            IsBusy = isBusy;
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace PriteTo.ViewModels
         /// <summary>
         /// The callback polls every 100 ms until a newer view model replaces this one. Example:
         /// [A, B, C] drops C and loads B. With one entry or none nothing loads; either way
-        /// IsBackPressend is cleared.
+        /// IsBackPressed is cleared.
         /// </summary>
         public void UpdateUrlOnBackPressed()
         {
@@ -145,14 +145,14 @@ namespace PriteTo.ViewModels
                 {
                     if (current != this)
                         return false;
-                    if (StaticValues.IsBackPressend)
+                    if (StaticValues.IsBackPressed)
                     {
                         if (StaticValues.UrlVisitedList.Count > 1)
                         {
                             StaticValues.UrlVisitedList.RemoveAt(StaticValues.UrlVisitedList.Count - 1);
                             MenuPage_UpdateUrlEvent(StaticValues.UrlVisitedList[StaticValues.UrlVisitedList.Count - 1]);
                         }
-                        StaticValues.IsBackPressend = false;
+                        StaticValues.IsBackPressed = false;
                     }
                     return true;
                 });
