@@ -47,17 +47,16 @@ namespace PriteTo.Droid
             Android.Util.Log.Debug(TAG, "From: " + message.From);
            
 
-            var body = "SB";
-            string notificationBody = "";
+            var title = "SB";
 
             // GetNotification returns the notification part of the message; a message that
             // HandleIntent rebuilds from data only has none, so the body is then read from the data.
-            notificationBody = message.GetNotification()?.Body;
+            string notificationBody = message.GetNotification()?.Body;
             if (notificationBody == null)
                 message.Data.TryGetValue("gcm.notification.body", out notificationBody);
             Android.Util.Log.Debug(TAG, "Notification Message Body: " + notificationBody);
 
-            SendNotification(body, notificationBody, message.Data);
+            SendNotification(title, notificationBody, message.Data);
 
             // SendNotification sets the ID to 101 for posting; this puts it back to 100.
             MainActivity.NOTIFICATION_ID = 100;
@@ -77,18 +76,17 @@ namespace PriteTo.Droid
                     {
                         if (key.Equals("gcm.notification.body"))
                         {
-                            var link = intent.Extras.Get(key).ToString();
+                            var body = intent.Extras.Get(key).ToString();
                             // Only the text after the last comma of the body is kept as the link;
                             // a body with no comma is used whole.
-                            string[] totalCount = link.Split(',');
-                            MyFirebaseMessagingService.link = totalCount[totalCount.Length - 1];
+                            string[] parts = body.Split(',');
+                            link = parts[parts.Length - 1];
                         }
                         if (key.Equals("gcm.notification.sound2"))
                         {
-                            var soundEnabled = intent.Extras.Get(key).ToString();
                             // Convert.ToBoolean accepts only "True" or "False" in any case; any
                             // other value throws and falls to the catch.
-                            SoundEnabled = Convert.ToBoolean(soundEnabled);
+                            SoundEnabled = Convert.ToBoolean(intent.Extras.Get(key).ToString());
                         }
                         if (key.Equals("gcm.notification.title_loc_key"))
                         {
@@ -113,8 +111,7 @@ namespace PriteTo.Droid
                     if (!PlaySounds)
                     {
                         Android.Net.Uri uri = Android.Net.Uri.Parse("android.resource://" + PackageName + "/" + Resource.Raw.playsound);
-                        Ringtone r = RingtoneManager.GetRingtone(this, uri);
-                        ringtone = r;
+                        ringtone = RingtoneManager.GetRingtone(this, uri);
 
                         ringtone.Play();
                         ringtone.Looping = true;
@@ -194,13 +191,13 @@ namespace PriteTo.Droid
             var pendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.OneShot);
 
             var dismissIntent = new Intent(this, typeof(NotificationDismissActivity));
-            var pendingIntents = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, dismissIntent, PendingIntentFlags.OneShot);
+            var dismissPendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, dismissIntent, PendingIntentFlags.OneShot);
               
             var notificationBuilder = new NotificationCompat.Builder(this, MainActivity.CHANNEL_ID)  
                                         .SetSmallIcon(Resource.Drawable.icon_logo)
                                         .SetContentTitle(title)
                                         .SetContentText(messageBody) 
-                                        .SetDeleteIntent(pendingIntents)
+                                        .SetDeleteIntent(dismissPendingIntent)
                                         .SetAutoCancel(true)
                                         .SetSound(Android.Net.Uri.Parse("android.resource://" + PackageName + "/" + Resource.Raw.playsound))
                                         .SetLargeIcon(BitmapFactory.DecodeResource(Resources, Resource.Drawable.logo_priteto_app_icon_round))
