@@ -64,11 +64,11 @@ namespace PriteTo.Droid.Services
                 {
                     try
                     {                        
-                        string decodedPacket = packageName;
+                        string decodedText = packageName;
 
                         if (packageName.StartsWith("whatsapp://send?text="))
                         {
-                            decodedPacket = URLDecoder.Decode(packageName.Substring(packageName.IndexOf("=") + 1), "UTF-8");
+                            decodedText = URLDecoder.Decode(packageName.Substring(packageName.IndexOf("=") + 1), "UTF-8");
                         }
                         // If WhatsApp is not installed this returns null, so the next call throws
                         // and the catch shows "WhatsApp not found".
@@ -79,17 +79,17 @@ namespace PriteTo.Droid.Services
 
                         if (packageName.ToLower().Contains("phone="))
                         {
-                            waphone = decodedPacket.Substring(decodedPacket.IndexOf("=") + 1);
+                            waphone = decodedText.Substring(decodedText.IndexOf("=") + 1);
                             waphone = waphone.Replace("+", "").Replace(" ", "");                            
                             waIntent.PutExtra("jid", waphone + "@s.whatsapp.net");
                             // The message text keeps only what comes before "&phone=", so this
                             // branch expects the phone after the text.
-                            decodedPacket = decodedPacket.Substring(0, decodedPacket.IndexOf("&phone="));
-                            waIntent.PutExtra(Intent.ExtraText, decodedPacket);
+                            decodedText = decodedText.Substring(0, decodedText.IndexOf("&phone="));
+                            waIntent.PutExtra(Intent.ExtraText, decodedText);
                         }
                         else
                         {
-                            waIntent.PutExtra(Intent.ExtraText, decodedPacket);
+                            waIntent.PutExtra(Intent.ExtraText, decodedText);
                         }
 
                         try
@@ -162,12 +162,12 @@ namespace PriteTo.Droid.Services
 
                     // This looks for the launch intent of the named app; if none is found, the
                     // null result throws and the inner catch ignores it silently.
-                    var playStoreLink = Application.Context.PackageManager.GetLaunchIntentForPackage(packageName);
+                    var launchIntent = Application.Context.PackageManager.GetLaunchIntentForPackage(packageName);
 
                     try
                     {                        
-                        playStoreLink.SetFlags(ActivityFlags.NewTask);
-                        _context.StartActivity(playStoreLink);
+                        launchIntent.SetFlags(ActivityFlags.NewTask);
+                        _context.StartActivity(launchIntent);
                     }
                     catch (Exception e)
                     {
@@ -185,10 +185,8 @@ namespace PriteTo.Droid.Services
         {
             try
             {
-                var plainText = "text/plain";
-
                 Intent shareIntent = new Intent(Intent.ActionSend);
-                shareIntent.SetType(plainText);
+                shareIntent.SetType("text/plain");
                 shareIntent.PutExtra(Intent.ExtraText, productTitle + "\n" + productURL);
 
                 // A null title gives an empty chooser title, though the shared text still contains
