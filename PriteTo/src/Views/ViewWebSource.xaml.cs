@@ -84,7 +84,6 @@ namespace PriteTo.Views
             try
             {
                 var url = e.Url;
-                var src = e.Source;
                 // Every navigation starts the spinner, including ones cancelled below.
                 VM.IsBusy = true;
                 // Matching links open in another app and the navigation is cancelled, so the web
