@@ -102,12 +102,11 @@ namespace PriteTo.Views
             }
         }
         /// <summary>
-        /// Index 0 goes to the first menu entry. RootPage is null when the main page is not a
-        /// MainPage.
+        /// Browse shows the web page. RootPage is null when the main page is not a MainPage.
         /// </summary>
         private async void MenuItemsListView_HideMenuPageEvent()
         {
-            await RootPage.NavigateFromMenu(0);
+            await RootPage.NavigateFromMenu((int)MenuItemType.Browse);
         }
 
 		/// <summary>
