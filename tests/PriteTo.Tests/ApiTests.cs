@@ -11,7 +11,7 @@ namespace PriteTo.Tests
 {
     public class ApiTests
     {
-        [Fact] // J12
+        [Fact]
         public async Task CallsReturnTheServersAnswers()
         {
             Launch();
@@ -45,7 +45,7 @@ namespace PriteTo.Tests
             }
         }
 
-        [Fact] // J13
+        [Fact]
         public void LoaderOverlayHoldsARunningCentredSpinner()
         {
             Launch();

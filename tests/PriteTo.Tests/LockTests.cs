@@ -31,7 +31,7 @@ namespace PriteTo.Tests
             return Run(() => Application.Current.MainPage);
         }
 
-        [Fact] // J5
+        [Fact]
         public void PinIsSetUpFromTheMenuAndAskedForAfterARelaunch()
         {
             var main = LaunchMain();
@@ -106,7 +106,7 @@ namespace PriteTo.Tests
             Assert.Equal("pattern", Saved("PasswordType"));
         }
 
-        [Fact] // J6
+        [Fact]
         public void SavedPasswordIsAskedForAtStart()
         {
             var page = Unlock("password", "secret1");

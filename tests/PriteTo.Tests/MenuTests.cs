@@ -14,7 +14,7 @@ namespace PriteTo.Tests
         static MenuItemsListView Section(MainPage main, string header) =>
             Run(() => Find<MenuItemsListView>(main.Flyout, s => s.FindByName<Label>("lblHeader").Text == header));
 
-        [Fact] // J3
+        [Fact]
         public void ArrowOpensTheEntriesAndAnEntryLoadsItsLinkAndClosesTheMenu()
         {
             var main = LaunchMain();
@@ -53,18 +53,18 @@ namespace PriteTo.Tests
             Assert.Equal("https://www.portal.example/old.php", WebUrl(main));
         }
 
-        [Fact] // J4
+        [Fact]
         public void SettingsAreSentAndAnAcceptedMinuteChoiceIsStored()
         {
-            var menu = (MenuPage)LaunchWithToken("token-j4").Flyout;
+            var menu = (MenuPage)LaunchWithToken("token-settings").Flyout;
             Tap(Run(() => menu.FindByName<Frame>("frameBox")));
-            WaitFor(() => Sent("token-j4") == "isnotification=0 issound=False timer=2");
+            WaitFor(() => Sent("token-settings") == "isnotification=0 issound=False timer=2");
             Tap(Run(() => menu.FindByName<Frame>("frameBoxSound")));
             Assert.True(Run(() => menu.FindByName<StackLayout>("stkAlarmTimer").IsVisible));
-            WaitFor(() => Sent("token-j4") == "isnotification=0 issound=True timer=2");
+            WaitFor(() => Sent("token-settings") == "isnotification=0 issound=True timer=2");
             Tap(Run(() => menu.FindByName<Frame>("frame2")));
             WaitFor(() => menu.FindByName<Image>("imgChecked2").IsVisible);
-            Assert.Equal("isnotification=0 issound=True timer=3", Sent("token-j4"));
+            Assert.Equal("isnotification=0 issound=True timer=3", Sent("token-settings"));
             Assert.Equal("3", AndroidDevice.Preferences["TimerCount"]["Count"]);
             Assert.Equal(3, StaticValues.TimerCountdown);
         }

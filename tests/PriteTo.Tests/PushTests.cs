@@ -17,20 +17,20 @@ namespace PriteTo.Tests
             .PutExtra("gcm.notification.title_loc_key", minutes);
 
 
-        [Fact] // J10
+        [Fact]
         public void NewTokenIsStoredAndSentToTheServer()
         {
             Launch();
-            AndroidDevice.RefreshToken(AppAssembly, "token-j10");
+            AndroidDevice.RefreshToken(AppAssembly, "token-refreshed");
             WaitFor(() => Saved("IsFCMSaved") is true);
-            Assert.Equal("token-j10", Saved("FCMToken"));
-            Assert.Equal("isnotification=1 issound=False timer=2", Sent("token-j10"));
+            Assert.Equal("token-refreshed", Saved("FCMToken"));
+            Assert.Equal("isnotification=1 issound=False timer=2", Sent("token-refreshed"));
 
             AndroidDevice.RefreshToken(AppAssembly, "");
             WaitFor(() => Saved("IsFCMSaved") is false);
         }
 
-        [Fact] // J11
+        [Fact]
         public void AlertIsPostedWithItsLinkAndLoopsTheToneUntilTheAppOpens()
         {
             Launch();

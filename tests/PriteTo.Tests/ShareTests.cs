@@ -21,7 +21,7 @@ namespace PriteTo.Tests
 
         static Intent Started => AndroidDevice.StartedActivities.Single();
 
-        [Theory] // J8
+        [Theory]
         [InlineData("tel:+911234567890", Intent.ActionView, null, "tel:+911234567890")]
         [InlineData("mailto:info@portal.example", Intent.ActionView, null, "mailto:info@portal.example")]
         [InlineData("market://details?id=com.other&hl=en", Intent.ActionMain, "com.other", null)]

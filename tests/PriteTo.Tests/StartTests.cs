@@ -15,7 +15,7 @@ namespace PriteTo.Tests
 {
     public class StartTests
     {
-        [Fact] // J1
+        [Fact]
         public void StartStopsTheToneTakesTheAlertLinkAndReadsTheAlarmMinutes()
         {
             var tone = Android.Media.RingtoneManager.GetRingtone(null, Android.Net.Uri.Parse("tone"));
@@ -54,12 +54,12 @@ namespace PriteTo.Tests
             Assert.IsType(page, Run(() => Application.Current.MainPage));
         }
 
-        [Fact] // J2
+        [Fact]
         public void MainPageLoadsHomeAndMenuSendsTheTokenAndOpensTheAlertLinkOnce()
         {
             var main = LaunchMain(() =>
             {
-                AndroidDevice.SavedProperties = new Dictionary<string, object> { ["FCMToken"] = "token-j2", ["IsFCMSaved"] = false };
+                AndroidDevice.SavedProperties = new Dictionary<string, object> { ["FCMToken"] = "token-stored", ["IsFCMSaved"] = false };
                 MyFirebaseMessagingService.link = "https://www.portal.example/post/7";
             });
             Assert.IsType<MenuPage>(main.Flyout);
@@ -68,7 +68,7 @@ namespace PriteTo.Tests
                 .Select(s => s.FindByName<Label>("lblHeader").Text + ":" + string.Join(",",
                     ((List<MobileMenu>)s.FindByName<ListView>("ListViewMenu").ItemsSource).Select(m => m.menu_name))).ToList());
             Assert.Equal(new[] { "Home:", "News:Local,Sports", "Contact:" }, sections);
-            Assert.Equal("isnotification=1 issound=False timer=2", ApiServer.Devices["token-j2"]);
+            Assert.Equal("isnotification=1 issound=False timer=2", ApiServer.Devices["token-stored"]);
             Assert.True((bool)Run(() => Application.Current.Properties["IsFCMSaved"]));
             var opened = AndroidDevice.StartedActivities.Where(i => i.Action == Intent.ActionView).ToList();
             Assert.Equal("https://www.portal.example/post/7", opened.Single().Data.ToString());
@@ -78,7 +78,7 @@ namespace PriteTo.Tests
             Assert.DoesNotContain(AndroidDevice.StartedActivities, i => i.Action == Intent.ActionView);
         }
 
-        [Fact] // J9
+        [Fact]
         public void SettingButtonOpensSecuritySettingsAndClosesTheApp()
         {
             var activity = Launch(() => AndroidDevice.KeyguardSecure = false);

@@ -16,7 +16,7 @@ namespace PriteTo.Tests
         const string PageA = "https://www.portal.example/a.php";
         const string PageB = "https://www.portal.example/b.php";
 
-        [Fact] // J7
+        [Fact]
         public void ToolbarMenuSharesThePlayStoreLinkAndExits()
         {
             var web = Web(LaunchMain());
@@ -57,7 +57,7 @@ namespace PriteTo.Tests
             Assert.False(Run(() => ((ViewWebSourceVM)Web(main).BindingContext).IsBusy));
         }
 
-        [Fact] // J7
+        [Fact]
         public void BackGoesToThePreviousPageAndASecondPressLeavesTheApp()
         {
             var main = LaunchMain();
